@@ -106,7 +106,7 @@ namespace UnityEngine
 
     public static class Player
     {
-        public const float FrameTime = 0.02f;
+        const float FrameTime = 0.02f;
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<(float at, IEnumerator routine)> waiting = new List<(float, IEnumerator)>();
         static readonly List<Action> later = new List<Action>();
