@@ -10,7 +10,7 @@ public class AdController : MonoBehaviour {
     // AD
     private float timeCounter = 0;
     private bool doRevive = false;
-    private float startRountTime = 0;
+    private float startRoundTime = 0;
     private float gamePlayTime = 0;
     private float timeSinceLastInterstitial = 0;
     private int gameOverCount;
@@ -370,12 +370,12 @@ public class AdController : MonoBehaviour {
 
     public void SetStartRoundTime()
     {
-        startRountTime = Time.realtimeSinceStartup;
+        startRoundTime = Time.realtimeSinceStartup;
     }
 
     public void StopCountingRoundTime()
     {
-        timeCounter += (Time.realtimeSinceStartup - startRountTime);
+        timeCounter += (Time.realtimeSinceStartup - startRoundTime);
     }
 
     public void IncreaseGameOverCount()
