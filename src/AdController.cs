@@ -12,7 +12,7 @@ public class AdController : MonoBehaviour {
     private bool doRevive = false;
     private float startRoundTime = 0;
     private float gamePlayTime = 0;
-    private float timeSinceLastInterstitial = 0;
+    private float lastInterstitialTime = 0;
     private int gameOverCount;
     private bool canShowAds = true;
     private bool? _isGdprApplicable = false;
@@ -81,7 +81,7 @@ public class AdController : MonoBehaviour {
     
     public void ShowInterstitial()
     {
-           if  (canShowAds && (timeCounter > 20f || gameOverCount >= 3 || (Time.realtimeSinceStartup - timeSinceLastInterstitial) >= 30f))
+        if (canShowAds && (timeCounter > 20f || gameOverCount >= 3 || (Time.realtimeSinceStartup - lastInterstitialTime) >= 30f))
         {
             MoPub.ShowInterstitialAd(this._interstitialAdUnits[0]);
             FetchInterstitial();
@@ -292,7 +292,7 @@ public class AdController : MonoBehaviour {
     {
         timeCounter = 0;
         gameOverCount = 0;
-        timeSinceLastInterstitial = Time.realtimeSinceStartup;
+        lastInterstitialTime = Time.realtimeSinceStartup;
         // show_interstitial
         AppsFlyer.trackEvent("show_interstitial", "show_interstitial");
     }
