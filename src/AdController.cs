@@ -32,7 +32,7 @@ public class AdController : MonoBehaviour {
     {
         adControllerInstance = this;
 
-        MoPubManager.OnSdkInitalizedEvent += OnSdkInitializedEvent;
+        MoPubManager.OnSdkInitializedEvent += OnSdkInitializedEvent;
         MoPubManager.OnAdLoadedEvent += OnAdLoadedEvent;
         MoPubManager.OnAdFailedEvent += OnAdFailedEvent;
         MoPubManager.OnAdClickedEvent += OnAdClickedEvent;

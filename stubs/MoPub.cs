@@ -36,7 +36,7 @@ public class MoPub : MoPubBase
     public static void InitializeSdk(string adUnitId) => Player.Later(() =>
     {
         IsSdkInitialized = true;
-        MoPubManager.OnSdkInitalizedEvent?.Invoke(adUnitId);
+        MoPubManager.OnSdkInitializedEvent?.Invoke(adUnitId);
     });
 
     static void LoadPlugins(string[] adUnitIds, Func<Action<string>> clickedEvent)
@@ -115,7 +115,7 @@ public class MoPub : MoPubBase
 
 public static class MoPubManager
 {
-    public static Action<string> OnSdkInitalizedEvent, OnAdClickedEvent, OnAdExpandedEvent, OnAdCollapsedEvent,
+    public static Action<string> OnSdkInitializedEvent, OnAdClickedEvent, OnAdExpandedEvent, OnAdCollapsedEvent,
         OnInterstitialLoadedEvent, OnInterstitialShownEvent, OnInterstitialClickedEvent, OnInterstitialDismissedEvent,
         OnInterstitialExpiredEvent, OnRewardedVideoLoadedEvent, OnRewardedVideoExpiredEvent, OnRewardedVideoShownEvent,
         OnRewardedVideoClickedEvent, OnRewardedVideoClosedEvent;
