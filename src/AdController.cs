@@ -221,9 +221,7 @@ public class AdController : MonoBehaviour {
     // When the SDK has successfully initialized
     void OnSdkInitializedEvent(string adUnitId) {
 
-        bool? _isGdprApplicable = MoPub.IsGdprApplicable;
-
-        if (_isGdprApplicable == true)
+        if (MoPub.IsGdprApplicable == true)
             MenuController.menuCInstance.CheckAndShowGDPRPopup();
 
         StartCoroutine(WaitAndLoadAds());
