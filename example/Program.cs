@@ -1,5 +1,4 @@
-// The start: does Unity's part. It builds the scene, runs the player loop, and turns each line read into
-// what a player's tap or the game would call (see README). Arguments: PLATFORM WIDTH HEIGHT DPI.
+// The start, which does Unity's part (see README).
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,5 +1,4 @@
-// A plain stand-in for the AppsFlyer analytics SDK: trackEvent prints the event and keeps its name,
-// so a test can read what was reported.
+// A plain stand-in for the AppsFlyer analytics SDK: trackEvent prints the event and keeps its name.
 using System;
 using System.Collections.Generic;
 

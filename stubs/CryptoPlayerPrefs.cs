@@ -1,4 +1,4 @@
-// A replacement for the CryptoPlayerPrefs asset: ints saved under a key, kept for the run of the player.
+// A replacement for the CryptoPlayerPrefs asset: ints kept in memory for the run.
 using System.Collections.Generic;
 
 public static class CryptoPlayerPrefs

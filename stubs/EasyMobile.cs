@@ -1,6 +1,6 @@
 // A plain stand-in for EasyMobile's store (a billing service) and its native alert. The store answers
 // unpaid: Purchase fails unless a test's own call has put the product into Owned, the account's
-// purchases. It prints what the store answered. No native alert shows here.
+// purchases. No native alert shows.
 using System;
 using System.Collections.Generic;
 

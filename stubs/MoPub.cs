@@ -1,6 +1,5 @@
-// A plain stand-in for the MoPub ads SDK, with no network: it keeps the SDK's state, answers through
-// MoPubManager's events on a later frame of the engine loop, and prints what a player would see.
-// IsGdprApplicable is true where the environment variable GDPR_APPLIES is 1.
+// A plain stand-in for the MoPub ads SDK, with no network: it answers through MoPubManager's events on a
+// later frame. IsGdprApplicable is true where the environment variable GDPR_APPLIES is 1.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

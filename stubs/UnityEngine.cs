@@ -1,5 +1,4 @@
-// A plain stand-in for the Unity engine: the members the game's scripts call, and a player loop (Player) that
-// the host runs frame by frame on its own clock. It prints what a player would see change.
+// A plain stand-in for the Unity engine: the members the scripts call, and a player loop the host runs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -111,7 +110,7 @@ namespace UnityEngine
         static readonly List<(float at, IEnumerator routine)> waiting = new List<(float, IEnumerator)>();
         static readonly List<Action> later = new List<Action>();
 
-        // The player starts: time runs, on a desktop player unless the host sets the device after this.
+        // The player starts, on a desktop player unless the host sets the device after this.
         public static void Launch()
         {
             Time.timeScale = 1;
@@ -121,7 +120,7 @@ namespace UnityEngine
             Screen.dpi = 96;
         }
 
-        // What an SDK answers from outside reaches the scripts at the start of the next frame.
+        // An SDK's answer reaches the scripts at the start of the next frame.
         public static void Later(Action answer) => later.Add(answer);
 
         public static void Run(float seconds)
@@ -150,7 +149,7 @@ namespace UnityEngine
             }
         }
 
-        // Runs a coroutine to its next yield; a WaitForSeconds holds it until that much loop time has passed.
+        // Runs a coroutine to its next yield; a WaitForSeconds holds it that much loop time.
         internal static void Resume(IEnumerator routine)
         {
             if (routine.MoveNext())

@@ -104,20 +104,11 @@ public class AdTests : SceneTest
     [Fact]
     public void PlayerIsEuByTheDeviceRegion()
     {
-        var culture = CultureInfo.CurrentCulture;
-        try
-        {
-            Assert.True(IsPlayerEUIn("de-DE"));
-            Assert.False(IsPlayerEUIn("en-US"));
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-            culture.ClearCachedData();
-        }
+        Assert.True(IsPlayerEUIn("de-DE"));
+        Assert.False(IsPlayerEUIn("en-US"));
     }
 
-    // The current region is cached until the culture's cached data is cleared.
+    // The region is cached until this is cleared.
     bool IsPlayerEUIn(string cultureName)
     {
         CultureInfo.CurrentCulture = new CultureInfo(cultureName);

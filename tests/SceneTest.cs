@@ -15,7 +15,7 @@ public abstract class SceneTest
         Launch(false);
     }
 
-    // A new launch: what the stand-ins kept from the last one goes, but for the saved prefs on a later launch.
+    // What the stand-ins kept goes, but for the saved prefs on a later launch.
     protected static void Launch(bool later, params string[] device)
     {
         var fields = typeof(MoPub).Assembly.GetTypes().Where(type => !later || type != typeof(CryptoPlayerPrefs))
