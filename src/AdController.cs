@@ -63,6 +63,32 @@ public class AdController : MonoBehaviour {
         }
     }
 
+    void OnDestroy()
+    {
+        MoPubManager.OnSdkInitializedEvent -= OnSdkInitializedEvent;
+        MoPubManager.OnAdLoadedEvent -= OnAdLoadedEvent;
+        MoPubManager.OnAdFailedEvent -= OnAdFailedEvent;
+        MoPubManager.OnAdClickedEvent -= OnAdClickedEvent;
+        MoPubManager.OnAdExpandedEvent -= OnAdExpandedEvent;
+        MoPubManager.OnAdCollapsedEvent -= OnAdCollapsedEvent;
+
+        MoPubManager.OnInterstitialLoadedEvent -= OnInterstitialLoadedEvent;
+        MoPubManager.OnInterstitialFailedEvent -= OnInterstitialFailedEvent;
+        MoPubManager.OnInterstitialShownEvent -= OnInterstitialShownEvent;
+        MoPubManager.OnInterstitialClickedEvent -= OnInterstitialClickedEvent;
+        MoPubManager.OnInterstitialDismissedEvent -= OnInterstitialDismissedEvent;
+        MoPubManager.OnInterstitialExpiredEvent -= OnInterstitialExpiredEvent;
+
+        MoPubManager.OnRewardedVideoLoadedEvent -= OnRewardedVideoLoadedEvent;
+        MoPubManager.OnRewardedVideoFailedEvent -= OnRewardedVideoFailedEvent;
+        MoPubManager.OnRewardedVideoExpiredEvent -= OnRewardedVideoExpiredEvent;
+        MoPubManager.OnRewardedVideoShownEvent -= OnRewardedVideoShownEvent;
+        MoPubManager.OnRewardedVideoClickedEvent -= OnRewardedVideoClickedEvent;
+        MoPubManager.OnRewardedVideoFailedToPlayEvent -= OnRewardedVideoFailedToPlayEvent;
+        MoPubManager.OnRewardedVideoReceivedRewardEvent -= OnRewardedVideoReceivedRewardEvent;
+        MoPubManager.OnRewardedVideoClosedEvent -= OnRewardedVideoClosedEvent;
+    }
+
     public void GDPRConsent(bool consent)
     {
         if (consent)

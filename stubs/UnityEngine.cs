@@ -120,6 +120,13 @@ namespace UnityEngine
             Screen.dpi = 96;
         }
 
+        public static void Unload()
+        {
+            foreach (var behaviour in behaviours) behaviour.Send("OnDestroy");
+            behaviours.Clear();
+            waiting.Clear();
+        }
+
         // An SDK's answer reaches the scripts at the start of the next frame.
         public static void Later(Action answer) => later.Add(answer);
 

@@ -15,6 +15,11 @@ public class AdTests : SceneTest
         Assert.Equal(new[] { "request_interstitial", "request_rewarded", "request_banner" }, AppsFlyer.TrackedEvents);
         Assert.Equal(new[] { "BANNER_AD_UNIT_ID_1" }, MoPub.Banners);
         Assert.True(Ads.CheckIncentivizedAvailable());
+
+        Player.Unload();
+        Scene.Build();
+        Player.Run(1);
+        Assert.Equal(2, Reported("request_interstitial"));
     }
 
     [Fact]
