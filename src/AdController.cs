@@ -387,6 +387,8 @@ public class AdController : MonoBehaviour {
     // Calculates device
     public static float DeviceDiagonalSizeInInches()
     {
+        if (Screen.dpi == 0) // unknown
+            return 0;
         float screenWidth = Screen.width / Screen.dpi;
         float screenHeight = Screen.height / Screen.dpi;
         return Mathf.Sqrt(Mathf.Pow(screenWidth, 2) + Mathf.Pow(screenHeight, 2));
